@@ -1,0 +1,16 @@
+namespace AlveRio.Ultilities
+{
+    using System.ComponentModel;
+    /// <summary>
+    /// Base of the view models: tells the bound views that a property changed.
+    /// </summary>
+    public class ViewModelBase : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}

@@ -1,0 +1,100 @@
+namespace AlveRio.Tests
+{
+    using AlveRio.ViewModel;
+    using System;
+    using System.Linq;
+    using Xunit;
+    public class HandBrakeVMTests : DeviceTest, IDisposable
+    {
+        private readonly HandBrakeVM vm;
+
+        public HandBrakeVMTests() : base(2, 2023)
+        {
+            vm = new HandBrakeVM();
+            WaitFor(() => vm.DeviceStatus);
+        }
+
+        public void Dispose()
+        {
+            vm.CloseConnect();
+        }
+
+        [Fact]
+        public void LogsConnectedAndDisconnected()
+        {
+            Assert.Contains("->Device connected\n", vm.Operation);
+            list.Unplug(device);
+            WaitFor(() => !vm.DeviceStatus);
+            Assert.EndsWith("->Device disconnected\n", vm.Operation);
+        }
+
+        [Fact]
+        public void ShowsButtonAndPositionsInPercent()
+        {
+            device.Receive(1, 1, 0x00, 0x80, 0x33, 0x33);
+            WaitFor(() => vm.HandBrakeInitData == "20");
+            Assert.True(vm.ButtonStatus);
+            Assert.Equal("50", vm.HandBrakeData);
+        }
+
+        [Fact]
+        public void EachSettingSendsTheConfig()
+        {
+            vm.ButtonTrigger = 1;
+            Assert.Equal(Report(3, 2, 1, 2, 20, 0, 20, 40, 60, 80, 100, 10), device.Written.Last());
+            vm.MaxForce = "12";
+            vm.HandBrakeOutput60 = 66;
+            Assert.Equal(Report(3, 2, 1, 2, 20, 0, 20, 40, 66, 80, 100, 12), device.Written.Last());
+            Assert.Equal(new[] { 0, 20, 40, 66, 80, 100 }, vm.HandBrakeSeries);
+            vm.HandBrakeSelectPreset = 5;
+            Assert.Equal(Report(3, 2, 1, 2, 20, 0, 8, 25, 50, 76, 100, 12), device.Written.Last());
+            Assert.Equal(new[] { 0, 8, 25, 50, 76, 100 }, vm.HandBrakeSeries);
+        }
+
+        [Fact]
+        public void AppliesTheDevicesConfigWithoutSendingItBack()
+        {
+            vm.ReadConfig.Execute(null);
+            Assert.Equal(Report(3, 4), device.Written.Last());
+            int sent = device.Written.Length;
+            device.Receive(2, 1, 3, 4, 0, 10, 30, 70, 90, 99, 15);
+            WaitFor(() => HandBrakeVM.ReadDeviceConfigFlag);
+            Assert.Equal(sent, device.Written.Length);
+            Assert.Equal(new[] { "1", "3", "4", "15" },
+                new[] { vm.ButtonTrigger.ToString(), vm.HandBrakeButtomDZ, vm.HandBrakeFilterLevels, vm.MaxForce });
+            Assert.Equal(new[] { 0, 10, 30, 70, 90, 99 }, vm.HandBrakeSeries);
+            vm.HandBrakeButtomDZ = "5";
+            Assert.Equal(Report(3, 2, 1, 5, 4, 0, 10, 30, 70, 90, 99, 15), device.Written.Last());
+        }
+
+        [Fact]
+        public void SavesCalibratesRestoresAndActivates()
+        {
+            vm.Calibrate.Execute(null);
+            Assert.Equal(Report(3, 7, 7), device.Written.Last());
+            Assert.False(vm.CalibrateButtonEnable);
+            vm.SaveConfig.Execute(null);
+            Assert.Equal(Report(3, 5), device.Written.Last());
+            Assert.True(vm.CalibrateButtonEnable);
+            vm.HandBrakeSelectPreset = 3;
+            vm.MaxForce = "30";
+            vm.DefaultConfig.Execute(null);
+            Assert.Equal(Report(3, 2, 0, 2, 20, 0, 20, 40, 60, 80, 100, 10), device.Written.Last());
+            vm.GoToActivate.Execute(null);
+            Assert.Equal(Report(3, 6), device.Written.Last());
+        }
+
+        [Fact]
+        public void SendsNothingWhileDisconnectedAndPresetZeroKeepsThePoints()
+        {
+            vm.HandBrakeOutput20 = 33;
+            int sent = device.Written.Length;
+            vm.HandBrakeSelectPreset = 0;
+            Assert.Equal(33, vm.HandBrakeOutput20);
+            vm.DeviceStatus = false;
+            vm.MaxForce = "7";
+            vm.SaveConfig.Execute(null);
+            Assert.Equal(sent, device.Written.Length);
+        }
+    }
+}
