@@ -1,0 +1,22 @@
+namespace AlveRio.Tests
+{
+    using AlveRio.ViewModel;
+    using Xunit;
+    public class NavigationVMTests
+    {
+        [Fact]
+        public void PageButtonsPutANewViewModelOfTheirPage()
+        {
+            NavigationVM navigation = new NavigationVM();
+            PedalsVM first = Assert.IsType<PedalsVM>(navigation.CurrentView);
+            navigation.OpenHandBrakePage.Execute(null);
+            HandBrakeVM handBrake = Assert.IsType<HandBrakeVM>(navigation.CurrentView);
+            navigation.OpenPedalPage.Execute(null);
+            PedalsVM second = Assert.IsType<PedalsVM>(navigation.CurrentView);
+            Assert.NotSame(first, second);
+            first.CloseConnect();
+            handBrake.CloseConnect();
+            second.CloseConnect();
+        }
+    }
+}
