@@ -23,6 +23,7 @@ namespace AlveRio.ViewModel
         /// When false, the setters that normally push a pedal's config to the device only update
         /// the model. ReadConfigData clears it before asking the device for its settings. A report
         /// with ID 2 sets it again after applying them, so the incoming values are not sent back.
+        /// It is also set again when the request cannot be sent or the device is lost.
         /// It is static, so every instance shares it.
         /// </summary>
         public static bool ReadDeviceConfigFlag = true;    //读设备参数标志
@@ -688,9 +689,9 @@ namespace AlveRio.ViewModel
             ClutchSelectPreset = 0;
             // Cleared after the presets and before the read command, so the device's reply is
             // applied without being sent back. Until a report with ID 2 arrives, later edits stay
-            // local and are not sent.
+            // local and are not sent, unless the command is not sent or the device is lost.
             ReadDeviceConfigFlag = false;
-            SendReadCMD();
+            if (!SendReadCMD()) ReadDeviceConfigFlag = true;
             if (CurrentLanguage == "zh-CN") Operation += DateTime.Now.ToString("HH:mm:ss") + "->从设备读取配置数据\n";
             else Operation += DateTime.Now.ToString("HH:mm:ss") + "->Read device configuration data\n";
         }
@@ -858,8 +859,10 @@ namespace AlveRio.ViewModel
             // number. Unused bytes stay zero.
             buff[0] = 3;//固定为3，代表配置指令
             buff[1] = 1;//1号指定表示配置油门
-            // Convert.ToInt32 throws FormatException on text that is not a whole number and
-            // returns 0 for null. In an unchecked context the byte cast keeps only the low 8 bits,
+            // Text that is not a whole number holds the packet back until it is corrected.
+            if (!int.TryParse(this.ThrottleTopDZ, out _) || !int.TryParse(this.ThrottleButtomDZ, out _)
+                || !int.TryParse(this.ThrottleFilterLevels, out _)) return;
+            // In an unchecked context the byte cast keeps only the low 8 bits,
             // so 300 would be sent as 44.
             buff[2] = (byte)Convert.ToInt32(this.ThrottleTopDZ);//上死区
             buff[3] = (byte)Convert.ToInt32(this.ThrottleButtomDZ);//下死区
@@ -878,6 +881,8 @@ namespace AlveRio.ViewModel
             byte[] buff = new byte[52];
             buff[0] = 3;//固定为3，代表配置指令
             buff[1] = 2;//2号指定表示配置刹车
+            if (!int.TryParse(this.BrakeButtomDZ, out _) || !int.TryParse(this.BrakeFilterLevels, out _)
+                || !int.TryParse(this.MaxForce, out _)) return;
             // The brake has no top dead zone, so its fields sit one byte earlier than for throttle
             // and clutch. Bytes 10–11 carry the maximum force.
             buff[2] = (byte)Convert.ToInt32(this.BrakeButtomDZ);//下死区
@@ -902,6 +907,8 @@ namespace AlveRio.ViewModel
             byte[] buff = new byte[52];
             buff[0] = 3;//固定为3，代表配置指令
             buff[1] = 3;//3号指定表示配置离合器
+            if (!int.TryParse(this.ClutchTopDZ, out _) || !int.TryParse(this.ClutchButtomDZ, out _)
+                || !int.TryParse(this.ClutchFilterLevels, out _)) return;
             buff[2] = (byte)Convert.ToInt32(this.ClutchTopDZ);//上死区
             buff[3] = (byte)Convert.ToInt32(this.ClutchButtomDZ);//下死区
             buff[4] = (byte)Convert.ToInt32(this.ClutchFilterLevels);//滤波
@@ -917,12 +924,12 @@ namespace AlveRio.ViewModel
         /// <summary>
         /// 向设备发送读取设备所有配置
         /// </summary>
-        public void SendReadCMD()
+        public bool SendReadCMD()
         {
             byte[] buff = new byte[52];
             buff[0] = 3;//固定为3
             buff[1] = 4;//4代表读指令
-            SendBytes(buff);
+            return SendBytes(buff);
         }
         /// <summary>
         /// 向设备发送保存设定
@@ -942,8 +949,7 @@ namespace AlveRio.ViewModel
             byte[] buff = new byte[52];
             buff[0] = 3;//固定为3
             buff[1] = 6;
-            SendBytes(buff);
-            Operation += DateTime.Now.ToString("HH:mm:ss") + "->已经激活设备\n";
+            if (SendBytes(buff)) Operation += DateTime.Now.ToString("HH:mm:ss") + "->已经激活设备\n";
         }
         #region 接口-USB-通信协议解析
         private HIDInterface MinoTiaPedal = new HIDInterface();    //产生HID通信实例
@@ -996,6 +1002,7 @@ namespace AlveRio.ViewModel
             }
             else
             {
+                ReadDeviceConfigFlag = true;
                 DeviceStatus = false;
                 if (CurrentLanguage == "zh-CN") Operation += DateTime.Now.ToString("HH:mm:ss") + "->设备未连接\n";
                 else Operation += DateTime.Now.ToString("HH:mm:ss") + "->Device disconnected\n";
@@ -1066,8 +1073,8 @@ namespace AlveRio.ViewModel
         }
 
         /// <summary>
-        /// Returns false without sending while DeviceStatus is false. The callers shown here ignore
-        /// the result and write their log lines regardless.
+        /// Returns false without sending while DeviceStatus is false. Only the read and activate
+        /// commands look at the result.
         /// </summary>
         public bool SendBytes(byte[] data)//发送报文
         {

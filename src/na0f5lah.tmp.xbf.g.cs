@@ -298,8 +298,10 @@ namespace AlveRio.ViewModel {
         
         public void ReadConfigData() {
             HandBrakeSelectPreset = 0;
-            SendReadCMD();
             ReadDeviceConfigFlag = false;
+            if (!SendReadCMD()) {
+                ReadDeviceConfigFlag = true;
+            }
             string time = System.DateTime.Now.ToString("HH:mm:ss");
             Operation += CurrentLanguage == "zh-CN"
                 ? time + "->从设备读取配置数据\n"
@@ -398,6 +400,10 @@ namespace AlveRio.ViewModel {
             byte[] buffer = new byte[52];
             buffer[0] = 3;
             buffer[1] = 2;
+            if (!int.TryParse(HandBrakeButtomDZ, out _) || !int.TryParse(HandBrakeFilterLevels, out _)
+                || !int.TryParse(MaxForce, out _)) {
+                return;
+            }
             buffer[2] = (byte)ButtonTrigger;
             buffer[3] = (byte)System.Convert.ToInt32(HandBrakeButtomDZ);
             buffer[4] = (byte)System.Convert.ToInt32(HandBrakeFilterLevels);
@@ -411,11 +417,11 @@ namespace AlveRio.ViewModel {
             SendBytes(buffer);
         }
         
-        public void SendReadCMD() {
+        public bool SendReadCMD() {
             byte[] buffer = new byte[52];
             buffer[0] = 3;
             buffer[1] = 4;
-            SendBytes(buffer);
+            return SendBytes(buffer);
         }
         
         public void SendSaveCMD() {
@@ -429,8 +435,9 @@ namespace AlveRio.ViewModel {
             byte[] buffer = new byte[52];
             buffer[0] = 3;
             buffer[1] = 6;
-            SendBytes(buffer);
-            Operation += $"{System.DateTime.Now:HH:mm:ss}->已经激活设备\n";
+            if (SendBytes(buffer)) {
+                Operation += $"{System.DateTime.Now:HH:mm:ss}->已经激活设备\n";
+            }
         }
         
         public void Initial() {
@@ -461,6 +468,7 @@ namespace AlveRio.ViewModel {
                     : time + "->Device connected\n";
             }
             else {
+                ReadDeviceConfigFlag = true;
                 DeviceStatus = false;
                 Operation += CurrentLanguage == "zh-CN"
                     ? time + "->设备未连接\n"

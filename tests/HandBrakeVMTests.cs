@@ -17,15 +17,17 @@ namespace AlveRio.Tests
         public void Dispose()
         {
             vm.CloseConnect();
+            // The closed connection reports the loss, which resets the shared read flag.
+            WaitFor(() => vm.Operation.EndsWith("->Device disconnected\n"));
         }
 
         [Fact]
         public void LogsConnectedAndDisconnected()
         {
-            Assert.Contains("->Device connected\n", vm.Operation);
+            WaitFor(() => vm.Operation.Contains("->Device connected\n"));
             list.Unplug(device);
-            WaitFor(() => !vm.DeviceStatus);
-            Assert.EndsWith("->Device disconnected\n", vm.Operation);
+            WaitFor(() => vm.Operation.EndsWith("->Device disconnected\n"));
+            Assert.False(vm.DeviceStatus);
         }
 
         [Fact]
@@ -65,6 +67,36 @@ namespace AlveRio.Tests
             Assert.Equal(new[] { 0, 10, 30, 70, 90, 99 }, vm.HandBrakeSeries);
             vm.HandBrakeButtomDZ = "5";
             Assert.Equal(Report(3, 2, 1, 5, 4, 0, 10, 30, 70, 90, 99, 15), device.Written.Last());
+        }
+
+        [Fact]
+        public void EditsAreSentAfterAReadThatGetsNoReply()
+        {
+            list.Unplug(device);
+            WaitFor(() => !vm.DeviceStatus);
+            vm.ReadConfig.Execute(null);
+            lock (list.Devices) list.Devices.Add(device);
+            WaitFor(() => vm.DeviceStatus);
+            vm.MaxForce = "12";
+            Assert.Equal(Report(3, 2, 0, 2, 20, 0, 20, 40, 60, 80, 100, 12), device.Written.Last());
+            vm.ReadConfig.Execute(null);
+            list.Unplug(device);
+            WaitFor(() => !vm.DeviceStatus);
+            lock (list.Devices) list.Devices.Add(device);
+            WaitFor(() => vm.DeviceStatus);
+            vm.MaxForce = "13";
+            Assert.Equal(Report(3, 2, 0, 2, 20, 0, 20, 40, 60, 80, 100, 13), device.Written.Last());
+        }
+
+        [Fact]
+        public void AFieldThatIsNotANumberHoldsTheConfigBackUntilItIsOne()
+        {
+            int sent = device.Written.Length;
+            vm.MaxForce = "";
+            vm.HandBrakeOutput20 = 30;
+            Assert.Equal(sent, device.Written.Length);
+            vm.MaxForce = "12";
+            Assert.Equal(Report(3, 2, 0, 2, 20, 0, 30, 40, 60, 80, 100, 12), device.Written.Last());
         }
 
         [Fact]

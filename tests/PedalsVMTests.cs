@@ -17,15 +17,17 @@ namespace AlveRio.Tests
         public void Dispose()
         {
             vm.CloseConnect();
+            // The closed connection reports the loss, which resets the shared read flag.
+            WaitFor(() => vm.Operation.EndsWith("->Device disconnected\n"));
         }
 
         [Fact]
         public void LogsConnectedAndDisconnected()
         {
-            Assert.Contains("->Device connected\n", vm.Operation);
+            WaitFor(() => vm.Operation.Contains("->Device connected\n"));
             list.Unplug(device);
-            WaitFor(() => !vm.DeviceStatus);
-            Assert.EndsWith("->Device disconnected\n", vm.Operation);
+            WaitFor(() => vm.Operation.EndsWith("->Device disconnected\n"));
+            Assert.False(vm.DeviceStatus);
         }
 
         [Fact]
@@ -70,6 +72,36 @@ namespace AlveRio.Tests
             Assert.Equal(new[] { 0, 8, 25, 50, 76, 99 }, vm.ClutchSeries);
             vm.ClutchFilterLevels = "9";
             Assert.Equal(Report(3, 3, 6, 7, 9, 0, 8, 25, 50, 76, 99), device.Written.Last());
+        }
+
+        [Fact]
+        public void EditsAreSentAfterAReadThatGetsNoReply()
+        {
+            list.Unplug(device);
+            WaitFor(() => !vm.DeviceStatus);
+            vm.ReadConfig.Execute(null);
+            lock (list.Devices) list.Devices.Add(device);
+            WaitFor(() => vm.DeviceStatus);
+            vm.ThrottleTopDZ = "5";
+            Assert.Equal(Report(3, 1, 5, 2, 20, 0, 20, 40, 60, 80, 100), device.Written.Last());
+            vm.ReadConfig.Execute(null);
+            list.Unplug(device);
+            WaitFor(() => !vm.DeviceStatus);
+            lock (list.Devices) list.Devices.Add(device);
+            WaitFor(() => vm.DeviceStatus);
+            vm.ThrottleTopDZ = "6";
+            Assert.Equal(Report(3, 1, 6, 2, 20, 0, 20, 40, 60, 80, 100), device.Written.Last());
+        }
+
+        [Fact]
+        public void AFieldThatIsNotANumberHoldsTheConfigBackUntilItIsOne()
+        {
+            int sent = device.Written.Length;
+            vm.BrakeFilterLevels = "";
+            vm.BrakeOutput20 = 30;
+            Assert.Equal(sent, device.Written.Length);
+            vm.BrakeFilterLevels = "20";
+            Assert.Equal(Report(3, 2, 2, 20, 0, 30, 40, 60, 80, 100, 0x50, 0x46), device.Written.Last());
         }
 
         [Fact]
