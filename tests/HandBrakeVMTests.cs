@@ -75,14 +75,14 @@ namespace AlveRio.Tests
             list.Unplug(device);
             WaitFor(() => !vm.DeviceStatus);
             vm.ReadConfig.Execute(null);
-            lock (list.Devices) list.Devices.Add(device);
+            list.Plug(device);
             WaitFor(() => vm.DeviceStatus);
             vm.MaxForce = "12";
             Assert.Equal(Report(3, 2, 0, 2, 20, 0, 20, 40, 60, 80, 100, 12), device.Written.Last());
             vm.ReadConfig.Execute(null);
             list.Unplug(device);
             WaitFor(() => !vm.DeviceStatus);
-            lock (list.Devices) list.Devices.Add(device);
+            list.Plug(device);
             WaitFor(() => vm.DeviceStatus);
             vm.MaxForce = "13";
             Assert.Equal(Report(3, 2, 0, 2, 20, 0, 20, 40, 60, 80, 100, 13), device.Written.Last());

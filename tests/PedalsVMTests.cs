@@ -80,14 +80,14 @@ namespace AlveRio.Tests
             list.Unplug(device);
             WaitFor(() => !vm.DeviceStatus);
             vm.ReadConfig.Execute(null);
-            lock (list.Devices) list.Devices.Add(device);
+            list.Plug(device);
             WaitFor(() => vm.DeviceStatus);
             vm.ThrottleTopDZ = "5";
             Assert.Equal(Report(3, 1, 5, 2, 20, 0, 20, 40, 60, 80, 100), device.Written.Last());
             vm.ReadConfig.Execute(null);
             list.Unplug(device);
             WaitFor(() => !vm.DeviceStatus);
-            lock (list.Devices) list.Devices.Add(device);
+            list.Plug(device);
             WaitFor(() => vm.DeviceStatus);
             vm.ThrottleTopDZ = "6";
             Assert.Equal(Report(3, 1, 6, 2, 20, 0, 20, 40, 60, 80, 100), device.Written.Last());

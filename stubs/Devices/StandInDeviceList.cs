@@ -20,6 +20,14 @@ namespace Devices
         }
 
         /// <summary>
+        /// Puts the device back into the list, as when it is plugged in again.
+        /// </summary>
+        public void Plug(StandInDevice device)
+        {
+            lock (Devices) Devices.Add(device);
+        }
+
+        /// <summary>
         /// Takes the device out of the list and closes its stream, as when it is unplugged.
         /// </summary>
         public void Unplug(StandInDevice device)
