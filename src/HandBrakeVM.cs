@@ -1,5 +1,3 @@
-#pragma warning disable 1591
-
 namespace AlveRio.ViewModel {
     
     
@@ -514,5 +512,3 @@ namespace AlveRio.ViewModel {
         public delegate void isConnectedDelegate(bool isConnected);
     }
 }
-
-#pragma warning restore 1591

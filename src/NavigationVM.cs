@@ -1,5 +1,3 @@
-#pragma warning disable 1591
-
 namespace AlveRio.ViewModel {
     
     
@@ -58,5 +56,3 @@ namespace AlveRio.ViewModel {
         }
     }
 }
-
-#pragma warning restore 1591
