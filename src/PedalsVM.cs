@@ -867,12 +867,12 @@ namespace AlveRio.ViewModel
             buff[2] = (byte)Convert.ToInt32(this.ThrottleTopDZ);//上死区
             buff[3] = (byte)Convert.ToInt32(this.ThrottleButtomDZ);//下死区
             buff[4] = (byte)Convert.ToInt32(this.ThrottleFilterLevels);//滤波
-            buff[5] = (byte)Convert.ToInt32(this.ThrottleOutput0);
-            buff[6] = (byte)Convert.ToInt32(this.ThrottleOutput20);
-            buff[7] = (byte)Convert.ToInt32(this.ThrottleOutput40);
-            buff[8] = (byte)Convert.ToInt32(this.ThrottleOutput60);
-            buff[9] = (byte)Convert.ToInt32(this.ThrottleOutput80);
-            buff[10] = (byte)Convert.ToInt32(this.ThrottleOutput100);
+            buff[5] = (byte)this.ThrottleOutput0;
+            buff[6] = (byte)this.ThrottleOutput20;
+            buff[7] = (byte)this.ThrottleOutput40;
+            buff[8] = (byte)this.ThrottleOutput60;
+            buff[9] = (byte)this.ThrottleOutput80;
+            buff[10] = (byte)this.ThrottleOutput100;
             //设备输出
             SendBytes(buff);
         }
@@ -887,12 +887,12 @@ namespace AlveRio.ViewModel
             // and clutch. Bytes 10–11 carry the maximum force.
             buff[2] = (byte)Convert.ToInt32(this.BrakeButtomDZ);//下死区
             buff[3] = (byte)Convert.ToInt32(this.BrakeFilterLevels);//滤波
-            buff[4] = (byte)Convert.ToInt32(this.BrakeOutput0);//关键点
-            buff[5] = (byte)Convert.ToInt32(this.BrakeOutput20);
-            buff[6] = (byte)Convert.ToInt32(this.BrakeOutput40);
-            buff[7] = (byte)Convert.ToInt32(this.BrakeOutput60);
-            buff[8] = (byte)Convert.ToInt32(this.BrakeOutput80);
-            buff[9] = (byte)Convert.ToInt32(this.BrakeOutput100);
+            buff[4] = (byte)this.BrakeOutput0;//关键点
+            buff[5] = (byte)this.BrakeOutput20;
+            buff[6] = (byte)this.BrakeOutput40;
+            buff[7] = (byte)this.BrakeOutput60;
+            buff[8] = (byte)this.BrakeOutput80;
+            buff[9] = (byte)this.BrakeOutput100;
             // Maximum force is sent as MaxForce × 300 in two bytes, low byte first. For example,
             // 60 gives 18000 = 0x4650, so byte 10 is 0x50 and byte 11 is 0x46. Only values up to
             // 218 fit in 16 bits; above that the high bits are lost.
@@ -912,12 +912,12 @@ namespace AlveRio.ViewModel
             buff[2] = (byte)Convert.ToInt32(this.ClutchTopDZ);//上死区
             buff[3] = (byte)Convert.ToInt32(this.ClutchButtomDZ);//下死区
             buff[4] = (byte)Convert.ToInt32(this.ClutchFilterLevels);//滤波
-            buff[5] = (byte)Convert.ToInt32(this.ClutchOutput0);//关键点
-            buff[6] = (byte)Convert.ToInt32(this.ClutchOutput20);
-            buff[7] = (byte)Convert.ToInt32(this.ClutchOutput40);
-            buff[8] = (byte)Convert.ToInt32(this.ClutchOutput60);
-            buff[9] = (byte)Convert.ToInt32(this.ClutchOutput80);
-            buff[10] = (byte)Convert.ToInt32(this.ClutchOutput100);
+            buff[5] = (byte)this.ClutchOutput0;//关键点
+            buff[6] = (byte)this.ClutchOutput20;
+            buff[7] = (byte)this.ClutchOutput40;
+            buff[8] = (byte)this.ClutchOutput60;
+            buff[9] = (byte)this.ClutchOutput80;
+            buff[10] = (byte)this.ClutchOutput100;
             //设备输出
             SendBytes(buff);
         }
@@ -1021,36 +1021,36 @@ namespace AlveRio.ViewModel
                 // dead zone), 17–18 maximum force and 19–27 clutch. Maximum force is decoded as
                 // (low | high << 8) / 300 with integer division, so 18000 gives 60 and 18100 also
                 // gives 60.
-                ThrottleTopDZ = Convert.ToInt32(e.reportBuff[0]).ToString();//上死区
-                ThrottleButtomDZ = Convert.ToInt32(e.reportBuff[1]).ToString();//下死区
-                ThrottleFilterLevels = Convert.ToInt32(e.reportBuff[2]).ToString();//油门滤波等级
-                ThrottleOutput0 = Convert.ToInt32(e.reportBuff[3]);//油门关键点
-                ThrottleOutput20 = Convert.ToInt32(e.reportBuff[4]);
-                ThrottleOutput40 = Convert.ToInt32(e.reportBuff[5]);
-                ThrottleOutput60 = Convert.ToInt32(e.reportBuff[6]);
-                ThrottleOutput80 = Convert.ToInt32(e.reportBuff[7]);
-                ThrottleOutput100 = Convert.ToInt32(e.reportBuff[8]);
+                ThrottleTopDZ = e.reportBuff[0].ToString();//上死区
+                ThrottleButtomDZ = e.reportBuff[1].ToString();//下死区
+                ThrottleFilterLevels = e.reportBuff[2].ToString();//油门滤波等级
+                ThrottleOutput0 = e.reportBuff[3];//油门关键点
+                ThrottleOutput20 = e.reportBuff[4];
+                ThrottleOutput40 = e.reportBuff[5];
+                ThrottleOutput60 = e.reportBuff[6];
+                ThrottleOutput80 = e.reportBuff[7];
+                ThrottleOutput100 = e.reportBuff[8];
                 //刹车
-                BrakeButtomDZ = Convert.ToInt32(e.reportBuff[9]).ToString();//下死区
-                BrakeFilterLevels = Convert.ToInt32(e.reportBuff[10]).ToString();//刹车滤波等级
-                BrakeOutput0 = Convert.ToInt32(e.reportBuff[11]);//刹车关键点
-                BrakeOutput20 = Convert.ToInt32(e.reportBuff[12]);
-                BrakeOutput40 = Convert.ToInt32(e.reportBuff[13]);
-                BrakeOutput60 = Convert.ToInt32(e.reportBuff[14]);
-                BrakeOutput80 = Convert.ToInt32(e.reportBuff[15]);
-                BrakeOutput100 = Convert.ToInt32(e.reportBuff[16]);
+                BrakeButtomDZ = e.reportBuff[9].ToString();//下死区
+                BrakeFilterLevels = e.reportBuff[10].ToString();//刹车滤波等级
+                BrakeOutput0 = e.reportBuff[11];//刹车关键点
+                BrakeOutput20 = e.reportBuff[12];
+                BrakeOutput40 = e.reportBuff[13];
+                BrakeOutput60 = e.reportBuff[14];
+                BrakeOutput80 = e.reportBuff[15];
+                BrakeOutput100 = e.reportBuff[16];
                 //最大力量
-                MaxForce = ((Convert.ToInt32(e.reportBuff[17]) | (Convert.ToInt32(e.reportBuff[18] << 8))) / 10 / 30).ToString();
+                MaxForce = ((e.reportBuff[17] | e.reportBuff[18] << 8) / 10 / 30).ToString();
                 //离合器
-                ClutchTopDZ = Convert.ToInt32(e.reportBuff[19]).ToString();//上死区
-                ClutchButtomDZ = Convert.ToInt32(e.reportBuff[20]).ToString();//下死区
-                ClutchFilterLevels = Convert.ToInt32(e.reportBuff[21]).ToString();//离合滤波等级
-                ClutchOutput0 = Convert.ToInt32(e.reportBuff[22]);
-                ClutchOutput20 = Convert.ToInt32(e.reportBuff[23]);
-                ClutchOutput40 = Convert.ToInt32(e.reportBuff[24]);
-                ClutchOutput60 = Convert.ToInt32(e.reportBuff[25]);
-                ClutchOutput80 = Convert.ToInt32(e.reportBuff[26]);
-                ClutchOutput100 = Convert.ToInt32(e.reportBuff[27]);
+                ClutchTopDZ = e.reportBuff[19].ToString();//上死区
+                ClutchButtomDZ = e.reportBuff[20].ToString();//下死区
+                ClutchFilterLevels = e.reportBuff[21].ToString();//离合滤波等级
+                ClutchOutput0 = e.reportBuff[22];
+                ClutchOutput20 = e.reportBuff[23];
+                ClutchOutput40 = e.reportBuff[24];
+                ClutchOutput60 = e.reportBuff[25];
+                ClutchOutput80 = e.reportBuff[26];
+                ClutchOutput100 = e.reportBuff[27];
                 // Set only after all 28 fields are applied, so none of the setters above sends a
                 // packet when ReadConfigData cleared the flag. If the flag was already true, each
                 // setter sends its pedal's config back as it is applied.
