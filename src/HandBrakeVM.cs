@@ -12,9 +12,9 @@ namespace AlveRio.ViewModel {
         
         private LiveCharts.ChartValues<int> _HandBrakeSeries;
         
-        public HandBrakeVM.isConnectedDelegate isConnectedFunc;
+        public isConnectedDelegate isConnectedFunc;
         
-        public HandBrakeVM.PushReceiveDataDele pushReceiveData;
+        public PushReceiveDataDele pushReceiveData;
         
         public bool DeviceStatus {
             get { return handBrakeModel.DeviceStatus; }
@@ -243,8 +243,7 @@ namespace AlveRio.ViewModel {
         public void Chinese(object obj) => Chinese();
         
         public void Chinese() {
-            string languageFile = "Languages\\zh-CN.xaml";
-            ChangeLanguage(languageFile);
+            ChangeLanguage("Languages\\zh-CN.xaml");
             UpdateAppConfigLanguageSetting("zh-CN");
             CurrentLanguage = "zh-CN";
             PedalsVM.CurrentLanguage = "zh-CN";
@@ -256,8 +255,7 @@ namespace AlveRio.ViewModel {
         public void English(object obj) => English();
         
         public void English() {
-            string languageFile = "Languages\\en-US.xaml";
-            ChangeLanguage(languageFile);
+            ChangeLanguage("Languages\\en-US.xaml");
             UpdateAppConfigLanguageSetting("en-US");
             CurrentLanguage = "en-US";
             PedalsVM.CurrentLanguage = "en-US";
@@ -359,7 +357,7 @@ namespace AlveRio.ViewModel {
         
         private AlveRio.HID.HIDInterface MinoTiaHandbrake = new AlveRio.HID.HIDInterface();
         
-        public HandBrakeVM.connectStatusStruct connectStatus = default(HandBrakeVM.connectStatusStruct);
+        public connectStatusStruct connectStatus;
         
         /// <summary>
         /// HandBrakeVM Constructor
@@ -441,7 +439,7 @@ namespace AlveRio.ViewModel {
         public void Initial() {
             MinoTiaHandbrake.StatusConnected = new AlveRio.HID.HIDInterface.DelegateStatusConnected(StatusConnected);
             MinoTiaHandbrake.DataReceived = new AlveRio.HID.HIDInterface.DelegateDataReceived(DataReceived);
-            var device = default(AlveRio.HID.HIDInterface.HidDevice);
+            var device = new AlveRio.HID.HIDInterface.HidDevice();
             device.vID = 2;
             device.pID = 2023;
             device.serial = "";

@@ -612,8 +612,7 @@ namespace AlveRio.ViewModel
         }
         public void Chinese()
         {
-            string ChangedTo = @"Languages\zh-CN.xaml";
-            ChangeLanguage(ChangedTo);
+            ChangeLanguage(@"Languages\zh-CN.xaml");
             UpdateAppConfigLanguageSetting("zh-CN");
             // Both view models keep their own static language. Any value other than "zh-CN",
             // including null before the first switch, makes the log lines English.
@@ -628,8 +627,7 @@ namespace AlveRio.ViewModel
         }
         public void English()
         {
-            string ChangedTo = @"Languages\en-US.xaml";
-            ChangeLanguage(ChangedTo);
+            ChangeLanguage(@"Languages\en-US.xaml");
             UpdateAppConfigLanguageSetting("en-US");
             PedalsVM.CurrentLanguage = "en-US";
             HandBrakeVM.CurrentLanguage = "en-US";
@@ -704,18 +702,9 @@ namespace AlveRio.ViewModel
         {
             CalibrateButtonEnable = true;
             SendSaveCMD();
-            if (CurrentLanguage == "zh-CN") Operation += string.Concat(new string[]
-            {
-        DateTime.Now.ToString("HH:mm:ss"),
-        "->保存配置到设备EEProm（内存）",
-        ",做为启动时自动加载配置\n"
-            });
-            else Operation += string.Concat(new string[]
-            {
-        DateTime.Now.ToString("HH:mm:ss"),
-        "->Save the configuration to device EEProm，",
-        "As startup enables automatic loading of configuration\n"
-            });
+            if (CurrentLanguage == "zh-CN") Operation += DateTime.Now.ToString("HH:mm:ss") + "->保存配置到设备EEProm（内存）,做为启动时自动加载配置\n";
+            else Operation += DateTime.Now.ToString("HH:mm:ss")
+                + "->Save the configuration to device EEProm，As startup enables automatic loading of configuration\n";
         }
         public ICommand Calibrate { get; set; }
         public void StartCalibrate(object obj)
@@ -726,17 +715,9 @@ namespace AlveRio.ViewModel
         {
             // Stays disabled until SaveConfigData enables it again.
             CalibrateButtonEnable = false;
-            if (CurrentLanguage == "zh-CN") Operation += string.Concat(new string[]
-            {
-        DateTime.Now.ToString("HH:mm:ss"),
-        "->开始较准，较准完成后请点击“保存配置到设备”按钮\n"
-            });
-            else Operation += string.Concat(new string[]
-            {
-        DateTime.Now.ToString("HH:mm:ss"),
-        "->Start accurate,",
-        "accurate completion please click 'Save configuration to device' button \n"
-            });
+            if (CurrentLanguage == "zh-CN") Operation += DateTime.Now.ToString("HH:mm:ss") + "->开始较准，较准完成后请点击“保存配置到设备”按钮\n";
+            else Operation += DateTime.Now.ToString("HH:mm:ss")
+                + "->Start accurate,accurate completion please click 'Save configuration to device' button \n";
             byte[] buffer = new byte[52];
             buffer[0] = 3;
             buffer[1] = 7;
