@@ -956,11 +956,11 @@ namespace AlveRio.ViewModel
             // this view model.
             MinoTiaPedal.StatusConnected = new HIDInterface.DelegateStatusConnected(StatusConnected);
             MinoTiaPedal.DataReceived = new HIDInterface.DelegateDataReceived(DataReceived);
-            HIDInterface.HidDevice temPID = new HIDInterface.HidDevice();
-            temPID.vID = 0x0001;
-            temPID.pID = 0x07E7;
-            temPID.serial = "";
-            MinoTiaPedal.AutoConnect(temPID);    //连接设备
+            HIDInterface.HidDevice device = new HIDInterface.HidDevice();
+            device.vID = 0x0001;
+            device.pID = 0x07E7;
+            device.serial = "";
+            MinoTiaPedal.AutoConnect(device);    //连接设备
         }
         public void CloseConnect()//关闭
         {
