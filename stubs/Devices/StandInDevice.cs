@@ -6,7 +6,6 @@ namespace Devices
     using HidSharp;
     using System.Collections.Concurrent;
     using System.Collections.Generic;
-    using System.Linq;
     public class StandInDevice : HidDevice
     {
         private readonly int vendorID;
